@@ -34,7 +34,10 @@ namespace UnityEngine
                     Resume(coroutine);
             coroutines.RemoveAll(coroutine => coroutine.stopped);
             foreach (GameObject gameObject in destroyed)
+            {
+                gameObject.SetActive(false);
                 gameObject.transform.siblings.Remove(gameObject.transform);
+            }
             destroyed.Clear();
         }
 
