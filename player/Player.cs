@@ -37,6 +37,11 @@ public static class Player
                 string[] words = command.Split(' ', 2);
                 if (words[0] == "wait")
                     waitUntil = now + double.Parse(words[1], CultureInfo.InvariantCulture);
+                else if (words[0] == "back")
+                {
+                    Engine.PressKey(KeyCode.Escape);
+                    waitUntil = now + 0.1;
+                }
                 else
                     Run(words[0], words.Length > 1 ? words[1] : "");
             }
@@ -57,9 +62,6 @@ public static class Player
         {
             case "click":
                 Click(argument);
-                break;
-            case "back":
-                Engine.PressKey(KeyCode.Escape);
                 break;
             case "background":
                 Engine.SendToBackground();

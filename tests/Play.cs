@@ -1,7 +1,10 @@
 using System;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Threading;
 using Facebook;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,6 +19,25 @@ static class Play
         proxy = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         Environment.SetEnvironmentVariable("HTTP_PROXY", proxy);
+    }
+
+    public static WebApplication Server(params string[] requests)
+    {
+        WebApplication server = GameServer.Build(new[] { "--urls", proxy, "--Logging:LogLevel:Default=Warning" });
+        server.StartAsync().Wait();
+        using var client = new HttpClient();
+        foreach (string request in requests)
+            client.GetStringAsync("http://game-server.example" + request).Wait();
+        return server;
+    }
+
+    public static void Until(Func<bool> done)
+    {
+        for (int x = 0; x < 1000 && !done(); x++)
+        {
+            Thread.Sleep(10);
+            Engine.RunFrame(1 / 30f);
+        }
     }
 
     public static GameObject Start()

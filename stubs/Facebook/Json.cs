@@ -29,7 +29,7 @@ namespace Facebook.MiniJSON
                 case JsonValueKind.Array:
                     return element.EnumerateArray().Select(Convert).ToList();
                 case JsonValueKind.Number:
-                    return element.TryGetInt64(out long number) ? number : element.GetDouble();
+                    return element.TryGetInt64(out long number) ? (object)number : element.GetDouble();
                 case JsonValueKind.String:
                     return element.GetString();
                 case JsonValueKind.True:
