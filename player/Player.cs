@@ -35,15 +35,7 @@ public static class Player
             if (now >= waitUntil && commands.TryTake(out string command))
             {
                 string[] words = command.Split(' ', 2);
-                if (words[0] == "wait")
-                    waitUntil = now + double.Parse(words[1], CultureInfo.InvariantCulture);
-                else if (words[0] == "back")
-                {
-                    Engine.PressKey(KeyCode.Escape);
-                    waitUntil = now + 0.1;
-                }
-                else
-                    Run(words[0], words.Length > 1 ? words[1] : "");
+                waitUntil = now + Run(words[0], words.Length > 1 ? words[1] : "");
             }
         }
         if (Engine.hasQuit)
@@ -56,22 +48,27 @@ public static class Player
         return screen;
     }
 
-    static void Run(string command, string argument)
+    static double Run(string command, string argument)
     {
         switch (command)
         {
             case "click":
                 Click(argument);
-                break;
+                return 0;
+            case "back":
+                Engine.PressKey(KeyCode.Escape);
+                return 0.1;
             case "background":
                 Engine.SendToBackground();
-                break;
+                return 0;
+            case "wait":
+                return double.Parse(argument, CultureInfo.InvariantCulture);
             case "look":
                 Look(screen, 0);
-                break;
+                return 0;
             default:
                 Console.WriteLine("commands: click NAME, back, background, wait S, look");
-                break;
+                return 0;
         }
     }
 
