@@ -89,8 +89,8 @@ namespace UnityEngine
 
         internal void Sync()
         {
-            bool wake = activeInHierarchy && !live;
-            live = activeInHierarchy;
+            bool now = activeInHierarchy, wake = now && !live;
+            live = now;
             if (wake)
                 foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
                     behaviour.Wake();
@@ -179,7 +179,7 @@ namespace UnityEngine
         {
             try
             {
-                GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
+                Method(methodName)?.Invoke(this, null);
             }
             catch (TargetInvocationException e)
             {
@@ -187,9 +187,11 @@ namespace UnityEngine
             }
         }
 
+        MethodInfo Method(string methodName) => GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
         public void StartCoroutine(string methodName)
         {
-            var routine = (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null);
+            var routine = (IEnumerator)Method(methodName).Invoke(this, null);
             var coroutine = new Coroutine { owner = this, name = methodName, routine = routine };
             Engine.coroutines.Add(coroutine);
             Engine.Resume(coroutine);
