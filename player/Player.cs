@@ -100,6 +100,9 @@ public static class Player
             line.Add(toggle.isOn ? "[on]" : "[off]");
         if (gameObject.GetComponent<Button>() is Button button)
             line.Add(button.interactable ? "<button>" : "<button, disabled>");
+        double scale = Math.Round(gameObject.transform.localScale.x, 2);
+        if (scale != 1)
+            line.Add("scale " + scale.ToString(CultureInfo.InvariantCulture));
         if (gameObject.GetComponent<GridLayoutGroup>() is GridLayoutGroup grid)
             line.Add("cells " + grid.cellSize.x + "x" + grid.cellSize.y);
         Console.WriteLine(string.Join(" ", line));

@@ -22,7 +22,9 @@ public static class Scene
         Clickable(Child("skip", studioSplash), gui, "skipBraviviaSplash");
         gui.braviviaSplash = (RectTransform)studioSplash.transform;
         GameObject splash = Child("splash", root, false);
-        splash.AddComponent<SplashScreen>();
+        var splashScreen = splash.AddComponent<SplashScreen>();
+        splashScreen.juiceSplash = (RectTransform)Child("juiceSplash", splash).transform;
+        splashScreen.juiceSplash.localScale = new Vector3(0, 0, 1);
         Clickable(Child("skip", splash), gui, "skipFruitifySplash");
         gui.splashPanel = (RectTransform)splash.transform;
 

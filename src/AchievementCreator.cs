@@ -41,7 +41,7 @@ public class AchievementCreator : MonoBehaviour
             GameObject achievement = Instantiate(achievementMedal);
             achievement.GetComponent<Image>().sprite = sprite;
             achievement.transform.SetParent(achievmentLayout.transform);
-            gameObject.SetActive(true);
+            achievmentLayout.gameObject.SetActive(true);
 
         }
 
@@ -59,7 +59,7 @@ public class AchievementCreator : MonoBehaviour
             GameObject achievement = Instantiate(achievementMedal);
             achievement.GetComponent<Image>().sprite = sprite;
             achievement.transform.parent = (achievmentLayout.transform);
-            gameObject.SetActive(true);
+            achievmentLayout.gameObject.SetActive(true);
 
         }
 
@@ -77,7 +77,7 @@ public class AchievementCreator : MonoBehaviour
             GameObject achievement = Instantiate(achievementMedal);
             achievement.GetComponent<Image>().sprite = sprite;
             achievement.transform.parent = (achievmentLayout.transform);
-            gameObject.SetActive(true);
+            achievmentLayout.gameObject.SetActive(true);
 
         }
     }
@@ -94,7 +94,7 @@ public class AchievementCreator : MonoBehaviour
             GameObject achievement = Instantiate(achievementMedal);
             achievement.GetComponent<Image>().sprite = sprite;
             achievement.transform.parent = (achievmentLayout.transform);
-            gameObject.SetActive(true);
+            achievmentLayout.gameObject.SetActive(true);
 
         }
     }
@@ -107,7 +107,7 @@ public class AchievementCreator : MonoBehaviour
         achievement.GetComponent<Image>().sprite = newHighScore;
         achievement.transform.parent = (achievmentLayout.transform);
 
-        gameObject.SetActive(true);
+        achievmentLayout.gameObject.SetActive(true);
 
     }
 
@@ -119,7 +119,7 @@ public class AchievementCreator : MonoBehaviour
         achievement.GetComponent<Image>().sprite = worldLeader;
         achievement.transform.parent = (achievmentLayout.transform);
 
-        gameObject.SetActive(true);
+        achievmentLayout.gameObject.SetActive(true);
 
     }
 }

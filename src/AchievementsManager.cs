@@ -17,7 +17,7 @@ public class AchievementsManager : MonoBehaviour {
 
     private void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyUp(KeyCode.Escape))
         {
             gameObject.SetActive(false);
             gameObject.GetComponentInParent<GUIManager>().showMainMenu();

@@ -29,7 +29,7 @@ public class FacebookManager : MonoBehaviour {
 
 
             loginCallBack(404);
-
+            return;
         }
 
         if (!isLoaded)
@@ -89,6 +89,11 @@ public class FacebookManager : MonoBehaviour {
     {
         Debug.Log(fbresults.Text);
         Dictionary<string, object> dict = Json.Deserialize(fbresults.Text) as Dictionary<string, object>;
+        if (dict == null)
+        {
+            loginCallBack(404);
+            return;
+        }
 
         Debug.Log("deserialized: " + dict.GetType());
         Debug.Log("dict['name']: " + ((string)dict["name"]));
@@ -112,6 +117,11 @@ public class FacebookManager : MonoBehaviour {
         Debug.Log("User creation response: " + www.text);
 
         Dictionary<string, object> dict = Json.Deserialize(www.text) as Dictionary<string, object>;
+        if (!string.IsNullOrEmpty(www.error) || dict == null)
+        {
+            loginCallBack(404);
+            yield break;
+        }
         if ((long)dict["SCORE"]>= 0)
         {
             PlayerPrefs.SetInt("highscore", (int)((long)dict["SCORE"]));

@@ -52,6 +52,8 @@ public class GUIManager : MonoBehaviour
     {
         if (HighScoreViewPrefab != null)
         {
+            if (HighScoreView != HighScoreViewPrefab)
+                Destroy(HighScoreView);
             HighScoreView = Instantiate(HighScoreViewPrefab);
             HighScoreView.transform.parent = transform;
             HighScoreView.GetComponent<RectTransform>().SetAsLastSibling();

@@ -75,6 +75,7 @@ public class GameController : MonoBehaviour
     {
         gameOverPanel.SetActive(false);
         isSixerPattern = false;
+        fruitTracker = new bool[6];
         isGameInProgress = false;
 
         blinkCount = 1;
@@ -152,8 +153,8 @@ public class GameController : MonoBehaviour
             }
             hudController.updateLeft(0);
 
-            streak = blinkCount;
-            hudController.updateStreak(blinkCount);
+            streak = isGameInProgress ? blinkCount : blinkCount - 1;
+            hudController.updateStreak(streak);
             blinkCount++;
             checkSixerPattern();
 

@@ -17,8 +17,8 @@ public class GlobalRankingManager : MonoBehaviour
     public AchievementCreator achievementCreator;
     private int userScore;
     bool isHighScore;
-    bool networkStatus;
-    bool doneWithThread;
+    volatile bool networkStatus;
+    volatile bool doneWithThread;
     bool scoreNotUpdated = true;
 
 
@@ -216,7 +216,7 @@ public class GlobalRankingManager : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyUp(KeyCode.Escape))
         {
             gameObject.GetComponentInParent<GUIManager>().showMainMenu();
         }

@@ -23,8 +23,8 @@ public class HighScoreManager : MonoBehaviour {
 	public Sprite happyApple;
 	public Image expressionImg;
 	public FacebookManager fbManager;
-	bool networkStatus;
-	private bool doneWithThread = false;
+	volatile bool networkStatus;
+	private volatile bool doneWithThread = false;
 	private int userScore=0;
 	private bool scoreNotUpdated = true;
 
@@ -202,8 +202,8 @@ public class HighScoreManager : MonoBehaviour {
 	
 	void Update () {
 		//Handle the 'Back' button on Android
-		if (Input.GetKey (KeyCode.Escape)) {
-			// Escape is also the Android back key; GetKey fires on every frame it is held.
+		if (Input.GetKeyUp (KeyCode.Escape)) {
+			// Escape is also the Android back key; GetKeyUp fires once, when it is released.
 			this.gameObject.GetComponentInParent<GUIManager> ().showMainMenu ();
 		}
 

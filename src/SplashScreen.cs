@@ -15,8 +15,8 @@ public class SplashScreen : MonoBehaviour {
 	}
 
 	void playAnimation () {
-		// Leaves the splash still; the scale easing in Update only runs while this flag is true.
-		isAnimating = false;
+		// Starts the scale easing in Update, which runs while this flag is true.
+		isAnimating = true;
 	}
 
 

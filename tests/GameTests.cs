@@ -24,6 +24,7 @@ public class GameTests
         Player.Click("skip");
         Play.Frames(0.1f);
         Assert.True(gui.splashPanel.gameObject.activeInHierarchy);
+        Assert.InRange(gui.splashPanel.GetComponent<SplashScreen>().juiceSplash.localScale.x, 0.5f, 1f);
         Player.Click("skip");
         Play.Frames(0.1f);
         Assert.True(gui.mainmenuPanel.gameObject.activeInHierarchy);
@@ -97,6 +98,7 @@ public class GameTests
     {
         GUIManager gui = Play.Menu();
         GameController game = Play.NewGame(gui);
+        Play.Round(game, false);
         Play.Round(game, false);
         Play.Round(game, false);
         Play.Round(game, true);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
@@ -77,6 +78,7 @@ public class OnlineTests
         Play.Back();
         Assert.False(board.gameObject.activeSelf);
         Assert.True(gui.mainmenuPanel.gameObject.activeSelf);
+        Assert.False(Engine.hasQuit);
     }
 
     [Fact]
@@ -88,6 +90,10 @@ public class OnlineTests
         Assert.Equal("sadMango", board.expressionImg.sprite.name);
         Play.Until(() => board.noInternetConnectionPanel.activeSelf);
         Assert.Equal("No Internet\nconnection", board.noInternetConnectionPanel.GetComponentInChildren<Text>().text);
+        Environment.SetEnvironmentVariable("FB_USER_ID", null);
+        var statuses = new List<int>();
+        gui.GetComponent<FacebookManager>().logInWithFacebook(statuses.Add);
+        Assert.Equal(new[] { 404 }, statuses);
 
         using WebApplication server = Play.Server();
         gui = Play.Menu();

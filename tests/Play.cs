@@ -70,6 +70,8 @@ static class Play
     public static void Back()
     {
         Engine.PressKey(KeyCode.Escape);
+        Engine.RunFrame(1 / 30f);
+        Engine.PressKey(KeyCode.Escape);
         Frames(0.1f);
     }
 
