@@ -8,7 +8,7 @@ public class GUIManager : MonoBehaviour
     private enum GuiState : byte { SplashScreen, MainMenu, Game, HighScoreMenu,achievementsBoard }
     public RectTransform splashPanel, mainmenuPanel, gamePanel, achievementPanel,braviviaSplash;
     public Text usernameText;
-    int gameSate;
+    int gameState;
     string userName;
     string userID;
     public GameObject HighScoreView;
@@ -18,7 +18,7 @@ public class GUIManager : MonoBehaviour
 
     public void HighScoreViewNotification()
     {
-        gameSate = (int)GuiState.HighScoreMenu;
+        gameState = (int)GuiState.HighScoreMenu;
     }
     void Start()
     {
@@ -30,7 +30,7 @@ public class GUIManager : MonoBehaviour
         gamePanel.gameObject.SetActive(true);
         gamePanel.GetComponent<GameController>().startGame();
         mainmenuPanel.gameObject.SetActive(false);
-        gameSate = (int)GuiState.Game;
+        gameState = (int)GuiState.Game;
     }
 
     public void showMainMenu()
@@ -45,7 +45,7 @@ public class GUIManager : MonoBehaviour
             HighScoreView.SetActive(false);
         }
         mainmenuPanel.gameObject.SetActive(true);
-        gameSate = (int)GuiState.MainMenu;
+        gameState = (int)GuiState.MainMenu;
     }
 
     public void showHighScorePanel()
@@ -58,7 +58,7 @@ public class GUIManager : MonoBehaviour
             HighScoreView.transform.parent = transform;
             HighScoreView.GetComponent<RectTransform>().SetAsLastSibling();
             mainmenuPanel.gameObject.SetActive(false);
-            gameSate = (int)GuiState.HighScoreMenu;
+            gameState = (int)GuiState.HighScoreMenu;
             HighScoreView.SetActive(true);
             HighScoreView.GetComponent<HighScoreManager>().showGlobalRanking();
         }
@@ -67,7 +67,7 @@ public class GUIManager : MonoBehaviour
     public void showAchievements()
     {
         mainmenuPanel.gameObject.SetActive(false);
-        gameSate = (int)GuiState.achievementsBoard;
+        gameState = (int)GuiState.achievementsBoard;
         achievementPanel.gameObject.SetActive(true);
         achievementPanel.GetComponent<AchievementsManager>().loadAchievements();
     }
@@ -106,7 +106,7 @@ public class GUIManager : MonoBehaviour
     {
         if (Input.GetKey(KeyCode.Escape))
         {
-            switch (gameSate)
+            switch (gameState)
             {
                 case ((byte)GuiState.MainMenu):
                     {
