@@ -12,12 +12,12 @@ public class BlinkController : MonoBehaviour
 
     void OnEnable()
     {
-        glowBackground.GetComponent<Image>().enabled = false;
+        glowBackground.enabled = false;
     }
 
     void Start()
     {
-        glowBackground.GetComponent<Image>().enabled = false;
+        glowBackground.enabled = false;
         gameController = transform.GetComponentInParent<GameController>();
         audioSource = gameObject.GetComponent<AudioSource>();
         
@@ -30,7 +30,7 @@ public class BlinkController : MonoBehaviour
         int childPos = 0;
         for(int x =0; x < total; x++)
         {
-            if (transform.parent.GetChild(x).transform == transform)
+            if (transform.parent.GetChild(x) == transform)
             {
                 childPos = x;
                 break;
@@ -49,7 +49,7 @@ public class BlinkController : MonoBehaviour
 
     IEnumerator Fade()
     {
-        glowBackground.GetComponent<Image>().enabled = true;
+        glowBackground.enabled = true;
         glowBackground.GetComponent<Animator>().Play(0);
         yield return null;
     }

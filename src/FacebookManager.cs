@@ -96,7 +96,7 @@ public class FacebookManager : MonoBehaviour {
         }
 
         Debug.Log("deserialized: " + dict.GetType());
-        Debug.Log("dict['name']: " + ((string)dict["name"]));
+        Debug.Log("dict['name']: " + dict["name"]);
         userName = (string)dict["name"];
         StartCoroutine("createUser");
 

@@ -170,8 +170,7 @@ public class GlobalRankingManager : MonoBehaviour
                 Debug.Log("userRank: " + userRank);
                 Debug.Log(dict["users"].ToString());
 
-                List<System.Object> usersL = new List<object>();
-                usersL = (List<System.Object>)dict["users"];
+                List<System.Object> usersL = (List<System.Object>)dict["users"];
                 GameObject tableHeadingPrefab = (GameObject)Instantiate(Resources.Load("tableHeading"));
                 tableHeadingPrefab.transform.SetParent(tableContent.transform);
 

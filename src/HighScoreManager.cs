@@ -164,8 +164,7 @@ public class HighScoreManager : MonoBehaviour {
 			Debug.Log ("userRank: "+ userRank);
 			
 			Debug.Log (dict["users"].ToString());
-			List<object> usersL = new List<object>();
-			usersL = (List<object>)dict["users"];
+			List<object> usersL = (List<object>)dict["users"];
 			
 			GameObject tableHeadingPrefab = (GameObject)Instantiate (Resources.Load ("tableHeading"));
 			tableHeadingPrefab.transform.SetParent (tableContent.transform);
