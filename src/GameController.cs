@@ -22,7 +22,7 @@ public class GameController : MonoBehaviour
     public int streak, score;
     void Start()
     {
-        fruitTracker = new bool[6];
+        fruitTracker = new bool[elementsCount];
     }
 
     public void togglePause()
@@ -75,7 +75,7 @@ public class GameController : MonoBehaviour
     {
         gameOverPanel.SetActive(false);
         isSixerPattern = false;
-        fruitTracker = new bool[6];
+        fruitTracker = new bool[elementsCount];
         isGameInProgress = false;
 
         blinkCount = 1;
